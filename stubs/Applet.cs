@@ -125,8 +125,10 @@ namespace Welririx.UI.Web
 
         public static Type FindType(string moniker)
         {
-            for (string name = moniker; name.Contains("."); name = name.Substring(0, name.LastIndexOf('.')))
+            string name = moniker;
+            while (name.Contains("."))
             {
+                name = name.Substring(0, name.LastIndexOf('.'));
                 try
                 {
                     Type type = Assembly.Load(name).GetType(moniker);

@@ -1,0 +1,261 @@
+using System;
+using System.IO;
+using System.Linq;
+using Welririx.Billing;
+using Welririx.Core.AccessControl;
+using Welririx.Core.Data;
+using Welririx.Search;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Welririx.Billing.Tests
+{
+    /// <summary>
+    /// The Deposit Adjustment window's jobs, run as the host runs them on the sample database.
+    /// </summary>
+    public class AdjustDepositMainAppletTests
+    {
+        public AdjustDepositMainAppletTests()
+        {
+            File.Delete(Database.FilePath);
+            User.SignedInEmployeeID = "E100";
+        }
+
+        internal static AdjustDepositMainApplet Open(int accountKey)
+        {
+            AdjustDepositMainApplet main = (AdjustDepositMainApplet)ChildVisualApplet.Create("Welririx.Billing.AdjustDepositMainApplet");
+            Assert.True(main.InitView(accountKey).IsSuccess);
+            Assert.True(main.LoadView().IsSuccess);
+            return main;
+        }
+
+        internal static DepositAdjustment Adjustment(ChildVisualApplet applet)
+        {
+            return (DepositAdjustment)applet.CompList.GetByID("DepositAdjustment");
+        }
+
+        internal static string Message(ChildVisualApplet applet, string controlId)
+        {
+            CmdSetValidationMsg command = applet.Page.Commands.OfType<CmdSetValidationMsg>().LastOrDefault(c => c.ControlID == controlId);
+            return command == null ? null : command.Message;
+        }
+
+        internal static string MessageBox(ChildVisualApplet applet)
+        {
+            CmdShowMessageBox command = applet.Page.Commands.OfType<CmdShowMessageBox>().LastOrDefault();
+            return command == null ? null : command.Message;
+        }
+
+        /// <summary>Types a bill type, an adjustment type and an amount.</summary>
+        internal static DepositAdjustment Enter(AdjustDepositMainApplet main, string billType, string adjustmentType, decimal amount)
+        {
+            DepositAdjustment adjustment = Adjustment(main);
+            adjustment.BillType.BillType = billType;
+            Assert.True(main.OnBillTypeChange().IsSuccess);
+            adjustment.AdjustmentTypeSetup.Code = adjustmentType;
+            Assert.True(main.OnAdjustmentTypeChange().IsSuccess);
+            adjustment.Amount = amount;
+            Assert.True(main.OnChangeAmount().IsSuccess);
+            return adjustment;
+        }
+
+        internal static decimal Number(string sql)
+        {
+            return Convert.ToDecimal(Database.Query(sql)[0].Values.First());
+        }
+
+        [Fact]
+        public void OpenLoadsTheAccountAndTheSignedInEmployee()
+        {
+            AdjustDepositMainApplet main = Open(1001);
+            DepositAdjustment adjustment = Adjustment(main);
+
+            Assert.True(main.IsOpen);
+            Assert.Equal("A-1001", adjustment.Account.AccountNumber);
+            Assert.Equal("E100", adjustment.AdjustedBy.EmployeeID);
+            Assert.Contains(main.Page.Commands.OfType<CmdSetControlValue>(), c => c.ControlID == "ebAdjustedByName" && "Alice Adams".Equals(c.Value));
+            Assert.True((DateTime.Now - adjustment.AdjustmentDateTime).TotalMinutes < 1);
+        }
+
+        [Fact]
+        public void OpenNeedsTheRightAndAKnownAccount()
+        {
+            AdjustDepositMainApplet unknown = (AdjustDepositMainApplet)ChildVisualApplet.Create("Welririx.Billing.AdjustDepositMainApplet");
+            unknown.InitView(9999);
+            Assert.False(unknown.LoadView().IsSuccess);
+
+            User.SignedInEmployeeID = "E101";
+            AdjustDepositMainApplet refused = (AdjustDepositMainApplet)ChildVisualApplet.Create("Welririx.Billing.AdjustDepositMainApplet");
+            Assert.True(refused.InitView(1001).IsSuccess);
+            Assert.False(refused.IsOpen);
+        }
+
+        [Fact]
+        public void BillTypeIsCopiedOrReportedInvalid()
+        {
+            AdjustDepositMainApplet main = Open(1001);
+            DepositAdjustment adjustment = Adjustment(main);
+
+            adjustment.BillType.BillType = "RES";
+            main.OnBillTypeChange();
+            Assert.Equal(2, adjustment.BillType.BillTypeKey);
+            Assert.Equal("Residential", adjustment.BillType.Description);
+
+            adjustment.BillType.BillType = "XYZ";
+            main.OnBillTypeChange();
+            Assert.Equal("XYZ", adjustment.BillType.BillType);
+            Assert.Equal(0, adjustment.BillType.BillTypeKey);
+            Assert.Equal("Invalid bill type.", Message(main, "ebBillType"));
+        }
+
+        [Fact]
+        public void AdjustmentTypeIsCopiedAndSignsTheAmount()
+        {
+            AdjustDepositMainApplet main = Open(1001);
+            DepositAdjustment adjustment = Enter(main, "RES", "DEPDR", 25);
+            Assert.Equal(3, adjustment.AdjustmentTypeSetup.LineItemSetupKey);
+            Assert.Equal(-25, adjustment.Amount);
+
+            adjustment.AdjustmentTypeSetup.Code = "DEPCR";
+            main.OnAdjustmentTypeChange();
+            Assert.Equal(25, adjustment.Amount);
+
+            adjustment.AdjustmentTypeSetup.Code = "NOPE";
+            main.OnAdjustmentTypeChange();
+            Assert.Equal(0, adjustment.AdjustmentTypeSetup.LineItemSetupKey);
+            Assert.Equal("", adjustment.AdjustmentTypeSetup.Description);
+            Assert.Equal("Invalid adjustment type.", Message(main, "ebAdjustmentType"));
+        }
+
+        [Fact]
+        public void AdjustmentTypeNeedsABillType()
+        {
+            AdjustDepositMainApplet main = Open(1001);
+            Adjustment(main).AdjustmentTypeSetup.Code = "DEPCR";
+            main.OnAdjustmentTypeChange();
+            Assert.Equal("Invalid bill type.", Message(main, "ebBillType"));
+        }
+
+        [Fact]
+        public void AdjustedByFindsOneEmployeeOrAsksTheLookup()
+        {
+            AdjustDepositMainApplet main = Open(1001);
+            DepositAdjustment adjustment = Adjustment(main);
+
+            adjustment.AdjustedBy.EmployeeID = "E101";
+            main.OnAdjustedByChange();
+            Assert.Equal("Bob Brown", main.Page.Commands.OfType<CmdSetControlValue>().Last().Value);
+
+            adjustment.AdjustedBy.EmployeeID = "X";
+            main.OnAdjustedByChange();
+            Assert.Equal("Invalid employee ID.", Message(main, "ebAdjustedBy"));
+
+            adjustment.AdjustedBy.EmployeeID = "E10";
+            Assert.True(main.OnAdjustedByChange().IsSuccess);
+            Assert.IsType<GenericSearchApplet>(main.Child);
+        }
+
+        [Fact]
+        public void ReasonIsDescribedReportedOrCleared()
+        {
+            AdjustDepositMainApplet main = Open(1001);
+            DepositAdjustment adjustment = Adjustment(main);
+
+            main.ControlValues["ebReason"] = adjustment.Reason.Code = "MOVEIN";
+            main.OnReasonChange();
+            Assert.Equal("Moved in", main.ControlValues["ebReasonDesc"]);
+
+            main.ControlValues["ebReason"] = adjustment.Reason.Code = "X";
+            main.OnReasonChange();
+            Assert.Equal("Invalid reason.", Message(main, "ebReason"));
+
+            main.ControlValues["ebReason"] = adjustment.Reason.Code = " ";
+            main.OnReasonChange();
+            Assert.Equal("", adjustment.Reason.Description);
+            Assert.Equal("", main.ControlValues["ebReasonDesc"]);
+        }
+
+        [Fact]
+        public void PriorityIsDescribedReportedOrCleared()
+        {
+            AdjustDepositMainApplet main = Open(1001);
+            DepositAdjustment adjustment = Adjustment(main);
+
+            main.ControlValues["ebPriority"] = adjustment.Priority.Code = "PR2";
+            main.OnPriorityChange();
+            Assert.Equal("Urgent", main.ControlValues["ebPriorityDesc"]);
+
+            main.ControlValues["ebPriority"] = adjustment.Priority.Code = "X";
+            main.OnPriorityChange();
+            Assert.Equal("Invalid priority.", Message(main, "ebPriority"));
+
+            main.ControlValues["ebPriority"] = adjustment.Priority.Code = "";
+            main.OnPriorityChange();
+            Assert.Equal("", adjustment.Priority.Code);
+            Assert.Equal("", main.ControlValues["ebPriorityDesc"]);
+        }
+
+        [Fact]
+        public void ClearEmptiesTheEntry()
+        {
+            AdjustDepositMainApplet main = Open(1001);
+            DepositAdjustment adjustment = Enter(main, "RES", "DEPCR", 40);
+            adjustment.Comments.Text = "note";
+
+            Assert.True(main.OnClearAdjustDepositClick().IsSuccess);
+            Assert.Equal(0, adjustment.Amount);
+            Assert.Equal("", adjustment.AdjustmentTypeSetup.Code);
+            Assert.Equal(0, adjustment.BillType.BillTypeKey);
+            Assert.Equal("", adjustment.Comments.Text);
+        }
+
+        [Fact]
+        public void AdjustWithinTheTypesLimitPostsAndAppliesTheCredit()
+        {
+            AdjustDepositMainApplet main = Open(1001);
+            Enter(main, "RES", "DEPCR", 80);
+
+            Assert.True(main.OnAdjustDepositClick().IsSuccess);
+            Assert.False(main.IsOpen);
+            Assert.Equal(120, Number("SELECT DepositDemand FROM Account WHERE AccountKey = 1001"));
+            Assert.Equal(0, Number("SELECT UnpaidDepositDemand FROM Account WHERE AccountKey = 1001"));
+            Assert.Equal(30, Number("SELECT Credit FROM Account WHERE AccountKey = 1001"));
+            Assert.Equal("POSTED", Database.Query("SELECT Status FROM DepositAdjustment WHERE Amount = 80")[0]["Status"]);
+        }
+
+        [Fact]
+        public void AdjustRefusesWhatItCannotPost()
+        {
+            AdjustDepositMainApplet main = Open(1001);
+            Enter(main, "RES", "DEPXFR", 10);
+            main.OnAdjustDepositClick();
+            Assert.Equal("The adjustment type is not set up for this bill type.", Message(main, "ebAdjustmentType"));
+
+            Enter(main, "RES", "DEPCR", 250);
+            main.OnAdjustDepositClick();
+            Assert.Equal("The amount is not valid for this adjustment.", MessageBox(main));
+
+            main.Page.Commands.Clear();
+            Enter(main, "RES", "DEPDR", 3000);
+            main.OnAdjustDepositClick();
+            Assert.Equal("The amount is not valid for this adjustment.", MessageBox(main));
+
+            Assert.True(main.IsOpen);
+            Assert.Empty(Database.Query("SELECT * FROM DepositAdjustment"));
+        }
+
+        [Fact]
+        public void AdjustOnAnAdvancedApprovalAccountPostsWhatTheUserCovers()
+        {
+            AdjustDepositMainApplet main = Open(1002);
+            Enter(main, "RES", "DEPCR", 300);
+
+            Assert.True(main.OnAdjustDepositClick().IsSuccess);
+            Assert.False(main.IsOpen);
+            Assert.Equal(1700, Number("SELECT DepositDemand FROM Account WHERE AccountKey = 1002"));
+        }
+    }
+}
