@@ -300,20 +300,7 @@ namespace Welririx.UI.Web
 
         protected Control FindControl(string id)
         {
-            return Find(View, id);
-        }
-
-        private static Control Find(Control parent, string id)
-        {
-            if (parent == null || parent.ID == id)
-                return parent;
-            foreach (Control child in parent.Controls)
-            {
-                Control found = Find(child, id);
-                if (found != null)
-                    return found;
-            }
-            return null;
+            return Welririx.UI.Web.Controls.Page.FindById(View, id);
         }
 
         protected string LoadLocalString(string id)

@@ -2,7 +2,6 @@
 // where clause names and close with the picked row, and the generic lookup over one table.
 using System.Collections.Generic;
 using System.Linq;
-using System.Web.UI;
 using Welririx.Core;
 using Welririx.Core.Data;
 using Welririx.UI.Web;
@@ -39,22 +38,16 @@ namespace Welririx.Search
             all.AddRange(where);
             if (withBaseWhere)
                 all.AddRange(m_baseWhere);
-            AddSearchBoxes(View, all);
+            if (View != null)
+            {
+                foreach (EditBox box in Welririx.UI.Web.Controls.Page.Descendants(View).OfType<EditBox>())
+                    if (!string.IsNullOrEmpty(box.CommonID) && box.Text.Length > 0)
+                        all.Add(new IDOperativeByCommonID(null, box.CommonID, ComparisonOperator.Like, box.Text));
+            }
             List<object> values = new List<object>();
             string sql = "SELECT * FROM " + all.Table + " WHERE " + all.ToSql(values);
             Rows = Database.Query(sql, values.ToArray()).Select(row => new GridRow(all.Table, row)).ToList();
             return Result.Success;
-        }
-
-        private static void AddSearchBoxes(Control parent, DBOperativeCollection where)
-        {
-            if (parent == null)
-                return;
-            EditBox box = parent as EditBox;
-            if (box != null && !string.IsNullOrEmpty(box.CommonID) && box.Text.Length > 0)
-                where.Add(new IDOperativeByCommonID(null, box.CommonID, ComparisonOperator.Like, box.Text));
-            foreach (Control child in parent.Controls)
-                AddSearchBoxes(child, where);
         }
 
         /// <summary>Picks a row of the last search and closes with it.</summary>

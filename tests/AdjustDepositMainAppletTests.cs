@@ -216,14 +216,16 @@ namespace Welririx.Billing.Tests
         public void AdjustWithinTheTypesLimitPostsAndAppliesTheCredit()
         {
             AdjustDepositMainApplet main = Open(1001);
-            Enter(main, "RES", "DEPCR", 80);
+            Enter(main, "RES", "DEPCR", 80).Comments.Text = "refund";
 
             Assert.True(main.OnAdjustDepositClick().IsSuccess);
             Assert.False(main.IsOpen);
             Assert.Equal(120, Number("SELECT DepositDemand FROM Account WHERE AccountKey = 1001"));
             Assert.Equal(0, Number("SELECT UnpaidDepositDemand FROM Account WHERE AccountKey = 1001"));
             Assert.Equal(30, Number("SELECT Credit FROM Account WHERE AccountKey = 1001"));
-            Assert.Equal("POSTED", Database.Query("SELECT Status FROM DepositAdjustment WHERE Amount = 80")[0]["Status"]);
+            var saved = Database.Query("SELECT * FROM DepositAdjustment")[0];
+            Assert.Equal("POSTED", saved["Status"]);
+            Assert.Equal("refund", saved["Comments"]);
         }
 
         [Fact]
