@@ -437,6 +437,8 @@ namespace Welririx.Billing
                         objDepositAdjustment.AdjustmentTypeSetup.Code = Converter.CastToString(stateGrid.SelectedRows[0].Cells["LineItemSetup.Code"].Value);
                         objDepositAdjustment.AdjustmentTypeSetup.Description = Converter.CastToString(stateGrid.SelectedRows[0].Cells["LineItemSetup.Description"].Value);
                         objDepositAdjustment.AdjustmentTypeSetup.LineItemSetupKey = Converter.CastToInt(stateGrid.SelectedRows[0].Cells["LineItemSetup.LineItemSetupKey"].Value);
+                        // The rest of the picked setup, its designation among it, is loaded by key.
+                        result += objDepositAdjustment.AdjustmentTypeSetup.LoadByKey();
 
                         // The sign is reapplied here because the adjustment type has just changed,
                         // and the amount already entered may carry the sign of the previous type.

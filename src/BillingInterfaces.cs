@@ -55,6 +55,7 @@ namespace Welririx.Billing
         string TypeIndicator { get; }
         Result CopyFrom(object source);
         Result Clear();
+        Result LoadByKey();
         Result SetAmountSign(ref decimal amount);
         Result CheckForApproval(decimal amount, ref bool isApproved);
     }

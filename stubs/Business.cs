@@ -26,6 +26,7 @@ namespace Welririx.Core.Business
             Table = table;
             m_keyColumn = keyColumn;
             m_lookupColumn = lookupColumn;
+            Clear();
         }
 
         public string Table { get; private set; }

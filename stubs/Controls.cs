@@ -88,7 +88,11 @@ namespace Welririx.UI.Web.Controls
                 result += Raise(FindControl(Request.Form["__EVENTTARGET"] ?? ""), Request.Form["__EVENTARGUMENT"]);
             }
             if (Window(Session) != Applet)
+            {
+                // This view is not shown, so what was queued for it is dropped.
+                Applet.Page.Commands.Clear();
                 Response.Redirect(Url(Window(Session)));
+            }
             if (!result.IsSuccess)
                 m_messages.AddRange(result.Messages);
             foreach (EditBox box in Descendants(this).OfType<EditBox>())
@@ -265,6 +269,7 @@ namespace Welririx.UI.Web.Controls
     }
 
     /// <summary>The rows of the window's last search; a click on a row picks it.</summary>
+    [ParseChildren(false)]
     public class Grid : WebControl
     {
         protected override void Render(HtmlTextWriter writer)
