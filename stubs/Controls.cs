@@ -350,8 +350,10 @@ namespace Welririx.UI.Web.Controls
             ChildVisualApplet applet = ((Page)Page).Applet;
             object shown;
             applet.ControlValues.TryGetValue(ID, out shown);
+            Control view = Page.LoadControl((string)shown ?? Src ?? applet.ViewUrl);
+            view.ID = ID + "View";
             Controls.Clear();
-            Controls.Add(Page.LoadControl((string)shown ?? Src ?? applet.ViewUrl));
+            Controls.Add(view);
         }
     }
 
