@@ -92,7 +92,7 @@ namespace Welririx.Core
 
         public static int CastToInt(object value)
         {
-            return value == null || value is DBNull || "".Equals(value) ? NullDefault.IntDefault : Convert.ToInt32(value);
+            return value == null || value is DBNull ? NullDefault.IntDefault : Convert.ToInt32(value);
         }
     }
 }

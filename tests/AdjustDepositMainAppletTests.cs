@@ -14,11 +14,11 @@ using Xunit;
 namespace Welririx.Billing.Tests
 {
     /// <summary>
-    /// The Deposit Adjustment window's jobs, run as the host runs them on the sample database.
+    /// A test on a fresh sample database, signed in as E100, and what the tests do as a user does.
     /// </summary>
-    public class AdjustDepositMainAppletTests
+    public abstract class SampleDatabaseTest
     {
-        public AdjustDepositMainAppletTests()
+        protected SampleDatabaseTest()
         {
             File.Delete(Database.FilePath);
             User.SignedInEmployeeID = "E100";
@@ -67,6 +67,13 @@ namespace Welririx.Billing.Tests
             return Convert.ToDecimal(Database.Query(sql)[0].Values.First());
         }
 
+    }
+
+    /// <summary>
+    /// The Deposit Adjustment window's jobs, run as the host runs them on the sample database.
+    /// </summary>
+    public class AdjustDepositMainAppletTests : SampleDatabaseTest
+    {
         [Fact]
         public void OpenLoadsTheAccountAndTheSignedInEmployee()
         {
@@ -159,43 +166,29 @@ namespace Welririx.Billing.Tests
         }
 
         [Fact]
-        public void ReasonIsDescribedReportedOrCleared()
+        public void ReasonAndPriorityAreDescribedReportedOrCleared()
         {
             AdjustDepositMainApplet main = Open(1001);
             DepositAdjustment adjustment = Adjustment(main);
-
-            main.ControlValues["ebReason"] = adjustment.Reason.Code = "MOVEIN";
-            main.OnReasonChange();
-            Assert.Equal("Moved in", main.ControlValues["ebReasonDesc"]);
-
-            main.ControlValues["ebReason"] = adjustment.Reason.Code = "X";
-            main.OnReasonChange();
-            Assert.Equal("Invalid reason.", Message(main, "ebReason"));
-
-            main.ControlValues["ebReason"] = adjustment.Reason.Code = " ";
-            main.OnReasonChange();
-            Assert.Equal("", adjustment.Reason.Description);
-            Assert.Equal("", main.ControlValues["ebReasonDesc"]);
+            Check(main, main.OnReasonChange, adjustment.Reason, "ebReason", "MOVEIN", "Moved in", "Invalid reason.");
+            Check(main, main.OnPriorityChange, adjustment.Priority, "ebPriority", "PR2", "Urgent", "Invalid priority.");
         }
 
-        [Fact]
-        public void PriorityIsDescribedReportedOrCleared()
+        /// <summary>Types a known code, an unknown one and a blank into a code box.</summary>
+        private static void Check(AdjustDepositMainApplet main, Func<Welririx.Core.Result> onChange, CodeDescription item, string box, string code, string description, string invalid)
         {
-            AdjustDepositMainApplet main = Open(1001);
-            DepositAdjustment adjustment = Adjustment(main);
+            main.ControlValues[box] = item.Code = code;
+            onChange();
+            Assert.Equal(description, main.ControlValues[box + "Desc"]);
 
-            main.ControlValues["ebPriority"] = adjustment.Priority.Code = "PR2";
-            main.OnPriorityChange();
-            Assert.Equal("Urgent", main.ControlValues["ebPriorityDesc"]);
+            main.ControlValues[box] = item.Code = "X";
+            onChange();
+            Assert.Equal(invalid, Message(main, box));
 
-            main.ControlValues["ebPriority"] = adjustment.Priority.Code = "X";
-            main.OnPriorityChange();
-            Assert.Equal("Invalid priority.", Message(main, "ebPriority"));
-
-            main.ControlValues["ebPriority"] = adjustment.Priority.Code = "";
-            main.OnPriorityChange();
-            Assert.Equal("", adjustment.Priority.Code);
-            Assert.Equal("", main.ControlValues["ebPriorityDesc"]);
+            main.ControlValues[box] = item.Code = " ";
+            onChange();
+            Assert.Equal("", item.Description);
+            Assert.Equal("", main.ControlValues[box + "Desc"]);
         }
 
         [Fact]

@@ -1,6 +1,4 @@
-using System.IO;
 using System.Web.UI;
-using Welririx.Core.AccessControl;
 using Welririx.Core.Data;
 using Xunit;
 
@@ -9,18 +7,12 @@ namespace Welririx.Billing.Tests
     /// <summary>
     /// Adjustments that need someone else's approval, submitted through the approval window.
     /// </summary>
-    public class ApprovalTests
+    public class ApprovalTests : SampleDatabaseTest
     {
-        public ApprovalTests()
-        {
-            File.Delete(Database.FilePath);
-            User.SignedInEmployeeID = "E100";
-        }
-
         /// <summary>Adjusts, then opens the approval window the adjustment was handed to.</summary>
         private static AdjustDepositAdjustmentApprovalApplet Adjust(AdjustDepositMainApplet main, decimal amount, out Welririx.UI.Web.Controls.Label description)
         {
-            AdjustDepositMainAppletTests.Enter(main, "RES", "DEPCR", amount).Comments.Text = "please approve";
+            Enter(main, "RES", "DEPCR", amount).Comments.Text = "please approve";
             Assert.True(main.OnAdjustDepositClick().IsSuccess);
             AdjustDepositAdjustmentApprovalApplet approval = Assert.IsType<AdjustDepositAdjustmentApprovalApplet>(main.Child);
             description = new Welririx.UI.Web.Controls.Label { ID = "lblDescription" };
@@ -39,13 +31,13 @@ namespace Welririx.Billing.Tests
             Assert.Equal("PENDING", saved["Status"]);
             Assert.Equal("please approve", saved["Comments"]);
             Assert.Equal(approvalLevelKey, (long)saved["ApprovalLevelKey"]);
-            Assert.Equal(depositDemand, AdjustDepositMainAppletTests.Number("SELECT DepositDemand FROM Account WHERE AccountKey = " + accountKey));
+            Assert.Equal(depositDemand, Number("SELECT DepositDemand FROM Account WHERE AccountKey = " + accountKey));
         }
 
         [Fact]
         public void AnAmountBeyondTheTypesLimitIsSubmittedToTheLowestCoveringLevel()
         {
-            AdjustDepositMainApplet main = AdjustDepositMainAppletTests.Open(1001);
+            AdjustDepositMainApplet main = Open(1001);
             Welririx.UI.Web.Controls.Label description;
             AdjustDepositAdjustmentApprovalApplet approval = Adjust(main, 150, out description);
 
@@ -56,7 +48,7 @@ namespace Welririx.Billing.Tests
         [Fact]
         public void AnAdvancedApprovalBeyondTheUsersLevelIsSubmittedWithTheSubmittingLevel()
         {
-            AdjustDepositMainApplet main = AdjustDepositMainAppletTests.Open(1002);
+            AdjustDepositMainApplet main = Open(1002);
             Welririx.UI.Web.Controls.Label description;
             AdjustDepositAdjustmentApprovalApplet approval = Adjust(main, 1000, out description);
 

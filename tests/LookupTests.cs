@@ -1,6 +1,4 @@
-using System.IO;
 using System.Linq;
-using Welririx.Core.AccessControl;
 using Welririx.Core.Data;
 using Welririx.Search;
 using Welririx.UI.Web;
@@ -11,14 +9,8 @@ namespace Welririx.Billing.Tests
     /// <summary>
     /// The lookups the Deposit Adjustment window opens, and the adjustment type search on its own.
     /// </summary>
-    public class LookupTests
+    public class LookupTests : SampleDatabaseTest
     {
-        public LookupTests()
-        {
-            File.Delete(Database.FilePath);
-            User.SignedInEmployeeID = "E100";
-        }
-
         /// <summary>Loads the lookup the window opened and picks the row whose column holds the value.</summary>
         private static void Pick(ChildVisualApplet window, string commonId, object value)
         {
@@ -37,11 +29,11 @@ namespace Welririx.Billing.Tests
         [Fact]
         public void BillTypeLookupFillsTheBillType()
         {
-            AdjustDepositMainApplet main = AdjustDepositMainAppletTests.Open(1001);
+            AdjustDepositMainApplet main = Open(1001);
             Assert.True(main.OnBillTypePopupSelect().IsSuccess);
             Pick(main, "BillType.BillType", "RES");
 
-            IBillType billType = AdjustDepositMainAppletTests.Adjustment(main).BillType;
+            IBillType billType = Adjustment(main).BillType;
             Assert.Equal(2, billType.BillTypeKey);
             Assert.Equal("RES", billType.BillType);
             Assert.Equal("Residential", billType.Description);
@@ -50,8 +42,8 @@ namespace Welririx.Billing.Tests
         [Fact]
         public void AdjustmentTypeLookupListsTheBillTypesDepositAdjustmentTypes()
         {
-            AdjustDepositMainApplet main = AdjustDepositMainAppletTests.Open(1001);
-            DepositAdjustment adjustment = AdjustDepositMainAppletTests.Enter(main, "RES", "DEPCR", 30);
+            AdjustDepositMainApplet main = Open(1001);
+            DepositAdjustment adjustment = Enter(main, "RES", "DEPCR", 30);
             adjustment.AdjustmentTypeSetup.Code = "";
 
             Assert.True(main.OnAdjustmentTypePopupSelect().IsSuccess);
@@ -67,22 +59,22 @@ namespace Welririx.Billing.Tests
         [Fact]
         public void AdjustmentTypeLookupNeedsABillTypeWithDepositAdjustmentTypes()
         {
-            AdjustDepositMainApplet main = AdjustDepositMainAppletTests.Open(1001);
+            AdjustDepositMainApplet main = Open(1001);
             main.OnAdjustmentTypePopupSelect();
-            Assert.Equal("Invalid bill type.", AdjustDepositMainAppletTests.Message(main, "ebBillType"));
+            Assert.Equal("Invalid bill type.", Message(main, "ebBillType"));
 
-            AdjustDepositMainAppletTests.Adjustment(main).BillType.BillType = "COM";
+            Adjustment(main).BillType.BillType = "COM";
             main.OnBillTypeChange();
             main.OnAdjustmentTypePopupSelect();
-            Assert.Equal("No deposit adjustment type is set up for this bill type.", AdjustDepositMainAppletTests.Message(main, "ebBillType"));
+            Assert.Equal("No deposit adjustment type is set up for this bill type.", Message(main, "ebBillType"));
             Assert.Null(main.Child);
         }
 
         [Fact]
         public void ReasonAndPriorityLookupsFillCodeAndDescription()
         {
-            AdjustDepositMainApplet main = AdjustDepositMainAppletTests.Open(1001);
-            DepositAdjustment adjustment = AdjustDepositMainAppletTests.Adjustment(main);
+            AdjustDepositMainApplet main = Open(1001);
+            DepositAdjustment adjustment = Adjustment(main);
 
             main.RaisingBinding = "DepositAdjustment.Reason.Code";
             Assert.True(main.OnClickReasonPopup().IsSuccess);
@@ -100,8 +92,8 @@ namespace Welririx.Billing.Tests
         [Fact]
         public void SeveralMatchesOpenTheLookupAndThePickFillsTheField()
         {
-            AdjustDepositMainApplet main = AdjustDepositMainAppletTests.Open(1001);
-            DepositAdjustment adjustment = AdjustDepositMainAppletTests.Adjustment(main);
+            AdjustDepositMainApplet main = Open(1001);
+            DepositAdjustment adjustment = Adjustment(main);
 
             main.ControlValues["ebReason"] = adjustment.Reason.Code = "MOVE";
             Assert.True(main.OnReasonChange().IsSuccess);
