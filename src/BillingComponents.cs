@@ -88,13 +88,12 @@ namespace Welririx.Billing
         }
 
         /// <summary>
-        /// Approved when the stored type's own limit covers the amount.
+        /// Approved when the type's own limit covers the amount.
         /// </summary>
         public Result CheckForApproval(decimal amount, ref bool isApproved)
         {
-            Result result = LoadByKey();
-            isApproved = result.IsSuccess && !result.IsNoDataFound && ApprovalLimit >= Math.Abs(amount);
-            return result;
+            isApproved = ApprovalLimit >= Math.Abs(amount);
+            return Result.Success;
         }
     }
 
