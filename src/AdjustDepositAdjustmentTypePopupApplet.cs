@@ -180,12 +180,11 @@ namespace Welririx.Billing
             DBOperativeCollection dbWhere = new DBOperativeCollection();
             BuildEffectiveOnlyWhereClause(ref dbWhere);
 
+            dbWhere.Add(new IDOperativeByCommonID(m_ProductFamily, "LineItemSetup.EffectiveDate", ComparisonOperator.LessThanOrEqual, ServerApplication.GetDateToday()));
             dbWhere.Add(new IDOperativeByCommonID(m_ProductFamily, "LineItemSetup.TypeIndicator", ComparisonOperator.Equal, LineItemSetupTypeIndicator.DepositAdjustment));
 
 			// The state value carries the adjustment type code passed in by the calling applet (AdjustDeposit)
-			string stmpCode = GetStateValue(m_STATE_AdjustmentTypeCode).ToString();
-			// ToString is called before the null test, so that test never catches a missing state
-			// value.
+			string stmpCode = Converter.CastToString(GetStateValue(m_STATE_AdjustmentTypeCode));
 			if (stmpCode != null && stmpCode.Length > 0)
 				dbWhere.Add(new IDOperativeByCommonID(m_ProductFamily, "LineItemSetup.Code", ComparisonOperator.Like, stmpCode));
 

@@ -117,7 +117,7 @@ namespace Welririx.Billing.Tests
             AdjustDepositAdjustmentTypePopupApplet search = (AdjustDepositAdjustmentTypePopupApplet)ChildVisualApplet.Create("Welririx.Billing.AdjustDepositAdjustmentTypePopupApplet");
             Assert.True(search.InitView("DEP").IsSuccess);
             Assert.True(search.LoadView().IsSuccess);
-            Assert.Equal(new[] { "DEPCR", "DEPDR", "DEPNEW", "DEPXFR" }, Codes(search));
+            Assert.Equal(new[] { "DEPCR", "DEPDR", "DEPXFR" }, Codes(search));
 
             search.ControlValues["ckEffectiveOnly"] = false;
             search.ControlValues["ddDesignation"] = "All";
@@ -135,6 +135,11 @@ namespace Welririx.Billing.Tests
             search.ControlValues["ddDesignation"] = "None";
             search.PerformSearch();
             Assert.Equal(new[] { "DEPXFR" }, Codes(search));
+
+            search = (AdjustDepositAdjustmentTypePopupApplet)ChildVisualApplet.Create("Welririx.Billing.AdjustDepositAdjustmentTypePopupApplet");
+            Assert.True(search.InitView(null).IsSuccess);
+            Assert.True(search.LoadView().IsSuccess);
+            Assert.Equal(new[] { "DEPCR", "DEPDR", "DEPXFR" }, Codes(search));
         }
     }
 }
