@@ -118,7 +118,7 @@ namespace Welririx.Billing
             }
 			else
 			{
-				result += new Result(this, (long)ResultCodesApplet.NULLComponent,
+				result += new Result(this, ResultCodesApplet.NULLComponent,
 					ResultSeverity.Error, "DepositAdjustmentApproval component is null in InitView().");
 			}
 		
@@ -162,7 +162,7 @@ namespace Welririx.Billing
                 result += objDepositAdjustmentApproval.SubmitDepositAdjustmentApproval();
             else
             {
-                result += new Result(this, (long)ResultCodesApplet.NULLComponent,
+                result += new Result(this, ResultCodesApplet.NULLComponent,
                                      ResultSeverity.Error, "DepositAdjustmentApproval component is null in OnAdjustmentApprovalSubmitClick().");
             }
 
@@ -221,11 +221,11 @@ namespace Welririx.Billing
 					// Designation "CR" or "DR" decides credit or debit; with any other designation
 					// the sign decides, so -25 reads credit and 25 reads debit, and zero leaves
 					// the word blank.
-					if (objDepositAdjustmentApproval.DepositAdjustment.AdjustmentTypeSetup.Designation.Equals("CR"))
+					if (objDepositAdjustmentApproval.DepositAdjustment.AdjustmentTypeSetup.Designation.Equals(AdjustmentDesignation.Credit))
 					{
 						sBalanceType += "credit";
 					}
-					else if (objDepositAdjustmentApproval.DepositAdjustment.AdjustmentTypeSetup.Designation.Equals("DR"))
+					else if (objDepositAdjustmentApproval.DepositAdjustment.AdjustmentTypeSetup.Designation.Equals(AdjustmentDesignation.Debit))
 					{
 						sBalanceType += "debit";
 					}
@@ -271,7 +271,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				result += new Result(this, (long)ResultCodesApplet.NULLComponent,
+				result += new Result(this, ResultCodesApplet.NULLComponent,
 					ResultSeverity.Error, "DepositAdjustmentApproval component is null in SetDescriptionLabelText().");
 			}
 			return result;
@@ -301,11 +301,10 @@ namespace Welririx.Billing
 					sbText.Append(adjustment.AdjustmentTypeSetup.Description);
 				}
 
-                String text = "AdvancedApprovalRequired";
                 String[] args = new String[2]{adjustment.Amount.ToString("C"),sbText.ToString()};
                 // The localized "AdvancedApprovalRequired" string receives the currency amount and
                 // the type text as its two arguments.
-                sRetVal = LoadLocalString(text, args);		}
+                sRetVal = LoadLocalString("AdvancedApprovalRequired", args);		}
 
 			Welririx.UI.Web.Controls.Label lblDescription = (Welririx.UI.Web.Controls.Label)this.FindControl("lblDescription");
 			if(lblDescription != null)
@@ -341,7 +340,7 @@ namespace Welririx.Billing
 			}
 			else
 			{
-				result += new Result(this, (long)ResultCodesApplet.NULLComponent,
+				result += new Result(this, ResultCodesApplet.NULLComponent,
 					ResultSeverity.Error, "ApprovalCollection is null in GetPermittedApprovalLevelName");
 			}
 

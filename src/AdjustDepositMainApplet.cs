@@ -238,7 +238,7 @@ namespace Welririx.Billing
                                                 if (isApprovalRequired)
                                                 {
                                                     bool IsAdjustmenTypeApproved = NullDefault.BoolDefault;
-                                                    result += (objDepositAdjustment as IDepositAdjustmentBase).AdjustmentTypeSetup.CheckForApproval(objDepositAdjustment.Amount, ref IsAdjustmenTypeApproved);
+                                                    result += objDepositAdjustment.AdjustmentTypeSetup.CheckForApproval(objDepositAdjustment.Amount, ref IsAdjustmenTypeApproved);
                                                     if (result.IsSuccess)
                                                     {
                                                         // When the adjustment type's own limit already
@@ -630,11 +630,11 @@ namespace Welririx.Billing
             // Forces the amount's sign from the adjustment type's designation: debit makes it
             // negative and credit makes it positive, so 25 typed for a debit type becomes -25. Any
             // other designation leaves the amount as entered.
-            if (adjustment.AdjustmentTypeSetup.Designation.Equals(((Converter.CastToString(AdjustmentDesignation.Debit)))))
+            if (adjustment.AdjustmentTypeSetup.Designation.Equals(AdjustmentDesignation.Debit))
             {
                 adjustment.Amount = -Math.Abs(adjustment.Amount);
             }
-            else if (adjustment.AdjustmentTypeSetup.Designation.Equals(((Converter.CastToString(AdjustmentDesignation.Credit)))))
+            else if (adjustment.AdjustmentTypeSetup.Designation.Equals(AdjustmentDesignation.Credit))
             {
                 adjustment.Amount = Math.Abs(adjustment.Amount);
             }
@@ -1118,7 +1118,7 @@ namespace Welririx.Billing
             // demand; it then passes if it fits within the full deposit demand. Example: unpaid
             // 50, demand 200, credit 120 passes, credit 250 fails. Debits and credits up to the
             // unpaid amount always pass.
-            if (depositAdjustment.AdjustmentTypeSetup.Designation == "CR" && depositAdjustment.Account.UnpaidDepositDemand < amount)
+            if (depositAdjustment.AdjustmentTypeSetup.Designation == AdjustmentDesignation.Credit && depositAdjustment.Account.UnpaidDepositDemand < amount)
             {
                 if (depositAdjustment.Account.DepositDemand < amount)
                 {
