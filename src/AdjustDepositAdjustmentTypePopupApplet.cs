@@ -144,23 +144,23 @@ namespace Welririx.Billing
                 BuildEffectiveOnlyWhereClause(ref dbWhere);
 
             //Apply logic to Design field
-            object ootmpValue = GetControlValueContaining("ddDesignation");
+            object oDesignation = GetControlValueContaining("ddDesignation");
 
-            if ((ootmpValue != null) && (dbWhere != null))
+            if ((oDesignation != null) && (dbWhere != null))
             {
-                string stmpDesign = Converter.CastToString(ootmpValue);
+                string sDesignation = Converter.CastToString(oDesignation);
                 // "None" matches the literal value "None" or a null designation; "All" adds no
                 // filter; any other value must match exactly.
-                if (stmpDesign.Equals("None"))
+                if (sDesignation.Equals("None"))
                 {
                     DBOperativeCollection nestCollection = new DBOperativeCollection();
-                    nestCollection.Add(new IDOperativeByCommonID(m_ProductFamily, "LineItemSetup.Designation", ComparisonOperator.Equal, stmpDesign));
+                    nestCollection.Add(new IDOperativeByCommonID(m_ProductFamily, "LineItemSetup.Designation", ComparisonOperator.Equal, sDesignation));
                     nestCollection.Add(new IDOperativeByCommonID(m_ProductFamily, "LineItemSetup.Designation", ComparisonOperator.IsNull, "null"));
                     dbWhere.Add(new IDOpNestCollection(nestCollection, Concatinator.Or, Concatinator.And));
                 }
-                else if (!stmpDesign.Equals("All"))
+                else if (!sDesignation.Equals("All"))
                 {
-                    dbWhere.Add(new IDOperativeByCommonID(m_ProductFamily, "LineItemSetup.Designation", ComparisonOperator.Equal, stmpDesign));
+                    dbWhere.Add(new IDOperativeByCommonID(m_ProductFamily, "LineItemSetup.Designation", ComparisonOperator.Equal, sDesignation));
                 }
             }
 
@@ -184,9 +184,9 @@ namespace Welririx.Billing
             dbWhere.Add(new IDOperativeByCommonID(m_ProductFamily, "LineItemSetup.TypeIndicator", ComparisonOperator.Equal, LineItemSetupTypeIndicator.DepositAdjustment));
 
 			// The state value carries the adjustment type code passed in by the calling applet (AdjustDeposit)
-			string stmpCode = Converter.CastToString(GetStateValue(m_STATE_AdjustmentTypeCode));
-			if (stmpCode != null && stmpCode.Length > 0)
-				dbWhere.Add(new IDOperativeByCommonID(m_ProductFamily, "LineItemSetup.Code", ComparisonOperator.Like, stmpCode));
+			string sAdjustmentTypeCode = Converter.CastToString(GetStateValue(m_STATE_AdjustmentTypeCode));
+			if (sAdjustmentTypeCode != null && sAdjustmentTypeCode.Length > 0)
+				dbWhere.Add(new IDOperativeByCommonID(m_ProductFamily, "LineItemSetup.Code", ComparisonOperator.Like, sAdjustmentTypeCode));
 
 			result += base.PerformSearch(dbWhere, true);
 

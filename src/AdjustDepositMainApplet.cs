@@ -237,15 +237,15 @@ namespace Welririx.Billing
                                                 // nothing is posted.
                                                 if (isApprovalRequired)
                                                 {
-                                                    bool IsAdjustmenTypeApproved = NullDefault.BoolDefault;
-                                                    result += objDepositAdjustment.AdjustmentTypeSetup.CheckForApproval(objDepositAdjustment.Amount, ref IsAdjustmenTypeApproved);
+                                                    bool isAdjustmentTypeApproved = NullDefault.BoolDefault;
+                                                    result += objDepositAdjustment.AdjustmentTypeSetup.CheckForApproval(objDepositAdjustment.Amount, ref isAdjustmentTypeApproved);
                                                     if (result.IsSuccess)
                                                     {
                                                         // When the adjustment type's own limit already
                                                         // covers the amount, the adjustment is posted and
                                                         // any credit is applied without sending it for
                                                         // approval.
-                                                        if (IsAdjustmenTypeApproved)
+                                                        if (isAdjustmentTypeApproved)
                                                         {
                                                             result += objDepositAdjustment.AddApprovedAdjustmentAndApplyNecessaryCredit();
                                                             if (result.IsSuccess)
@@ -1018,20 +1018,20 @@ namespace Welririx.Billing
         /// <summary>
         /// Function to check if the entered billtype is valid.
         /// </summary>
-        private Result ValidateBillType(IDepositAdjustment p_objDepositeAdjustment, out bool p_bIsBillTypeValid)
+        private Result ValidateBillType(IDepositAdjustment p_objDepositAdjustment, out bool p_bIsBillTypeValid)
         {
             Result result = Result.Success;
             bool isValid = NullDefault.BoolDefault;
 
             // An empty bill type entry is skipped and reported as invalid through the out flag
             // without showing a message.
-            if (p_objDepositeAdjustment.BillType.BillType.Length > 0)
+            if (p_objDepositAdjustment.BillType.BillType.Length > 0)
             {
                 IBillTypeCollection objBillTypes = NewComponent(m_BILLTYPESMoniker, CurrentUser) as IBillTypeCollection;
 
                 if (objBillTypes != null)
                 {
-                    result += objBillTypes.LoadBillTypes(p_objDepositeAdjustment.BillType.BillType, "ACTIVE");
+                    result += objBillTypes.LoadBillTypes(p_objDepositAdjustment.BillType.BillType, "ACTIVE");
 
                     if (result.IsSuccess)
                     {
@@ -1039,7 +1039,7 @@ namespace Welririx.Billing
                         {
                             // Takes the first ACTIVE bill type returned for the code and copies it
                             // onto the adjustment.
-                            result += p_objDepositeAdjustment.BillType.CopyFrom(objBillTypes[0] as IBillType);
+                            result += p_objDepositAdjustment.BillType.CopyFrom(objBillTypes[0] as IBillType);
                             isValid = true;
                         }
                         else
