@@ -11,7 +11,7 @@ using Welririx.UI.Web.Controls;
 namespace Welririx.Billing
 {
 	/// <summary>
-	/// AdjustDepositApplet Adjust Deposit Adjustment Approval applet.
+	/// Adjust Deposit Adjustment Approval applet.
 	/// </summary>
 	public class AdjustDepositAdjustmentApprovalApplet : Welririx.UI.Web.ChildVisualApplet
 	{
@@ -33,7 +33,7 @@ namespace Welririx.Billing
 		#region Result Codes Structure
 
 		/// <summary>
-		/// ResultCodesApplet stuct for custom AdjustDepositApplet Result Codes.
+		/// ResultCodesApplet struct for custom AdjustDepositAdjustmentApprovalApplet Result Codes.
 		/// </summary>
 		public struct ResultCodesApplet
 		{
@@ -90,8 +90,8 @@ namespace Welririx.Billing
         }
 
         /// <summary>
-        /// This method is called from the Deposit Adjust applet's OnAdjustmentApprovalSubmitClick on the 
-        /// approval submission.
+        /// This method is called from the Adjust Deposit applet's OnAdjustDepositClick when the
+        /// adjustment needs approval.
         /// </summary>
         /// <returns></returns>
 		public Result InitView(IDepositAdjustment p_objDepositAdjustment)

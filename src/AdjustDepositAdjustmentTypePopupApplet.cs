@@ -19,7 +19,7 @@ namespace Welririx.Billing
 		#region Result Codes Structure
 
 		/// <summary>
-		/// ResultCodesApplet stuct for custom AdjustDepositAdjustmentTypePopupApplet Result Codes.
+		/// ResultCodesApplet struct for custom AdjustDepositAdjustmentTypePopupApplet Result Codes.
 		/// </summary>
 		public struct ResultCodesApplet
 		{

@@ -56,7 +56,7 @@ namespace Welririx.Billing
             }
         }
 
-        #region Contructor
+        #region Constructor
         /// <summary>
         /// Default Constructor
         /// </summary>
@@ -64,7 +64,7 @@ namespace Welririx.Billing
         {
 
         }
-        #endregion Contructor
+        #endregion Constructor
 
 
         #region Protected Methods
